@@ -261,6 +261,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
         {
             this.btnLayoutChange.Content = Helpers.BidiHelper.LogicalToVisual(Resource.LayoutButton);
             this.sliderHeader.Text = Helpers.BidiHelper.LogicalToVisual(Resource.SliderHeader);
+            this.legend.ApplyRTLCultureLayout();
         }
 
         /// <summary>

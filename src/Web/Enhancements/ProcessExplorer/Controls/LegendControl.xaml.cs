@@ -85,7 +85,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Controls
 			this.ItemSentLabel.SetValue(Canvas.LeftProperty, itemSentLableRtlX);
 
 			// Each resource string is passed through BidiHelper.LogicalToVisual before being
-			// shown. The label texts are only ever set in this method, never in the constructor.
+			// shown. The XAML binds the label texts to the same strings; here they are set again.
 			this.DraftLabel.Text = BidiHelper.LogicalToVisual(Resource.LegendDraft);
 			this.NewInprocessLabel.Text = BidiHelper.LogicalToVisual(Resource.LegendNewInProgress);
 			this.CompletedLabel.Text = BidiHelper.LogicalToVisual(Resource.LegendCompleted);

@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Text;
 using MindFusion.Diagramming.Silverlight;
-using SelraNia.Common.Consts;
 using SelraNia.Common.Types;
 using SelraNia.Web.Enhancements.ProcessExplorer.Resources;
 using SelraNia.Web.Enhancements.ProcessExplorer.Helpers;
