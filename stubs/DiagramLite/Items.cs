@@ -103,7 +103,7 @@ namespace MindFusion.Diagramming.Silverlight
         public bool Expandable { get; set; }
         public bool Visible { get; set; } = true;
 
-        public IEnumerable<DiagramLink> OutgoingLinks => this.Parent.Links.Where(l => l.Origin == this);
+        internal IEnumerable<DiagramLink> OutgoingLinks => this.Parent.Links.Where(l => l.Origin == this);
 
         /// <summary>Collapsing hides the nodes and links that hang below through outgoing links; expanding shows them again.</summary>
         public bool Expanded

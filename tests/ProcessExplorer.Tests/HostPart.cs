@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -35,11 +34,10 @@ namespace ProcessExplorer.Tests
 
         public static Page Start(string query, bool finishedLoadingElement, params string[] initParams)
         {
-            // A fresh plug-in: Page's static settings as a new one has them, and a new log session.
+            // A fresh plug-in: Page's static settings as a new one has them.
             SetStatic(typeof(Page), "isTreeDataSource", true);
             SetStatic(typeof(Page), "rightToLeft", false);
             SetStatic(typeof(Page), "userDateFormat", string.Empty);
-            typeof(LogHelper).TypeInitializer.Invoke(null, null);
 
             Plugin.Browser = Browser = new StringWriter();
             WindowWidth = 1024;

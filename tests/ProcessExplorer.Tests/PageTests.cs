@@ -9,7 +9,6 @@ using MindFusion.Diagramming.Silverlight;
 using SelraNia.Common.Types;
 using SelraNia.Web.Enhancements.ProcessExplorer;
 using SelraNia.Web.Enhancements.ProcessExplorer.Controls;
-using SelraNia.Web.Enhancements.ProcessExplorer.Helpers;
 using SilverlightHost;
 using Xunit;
 using static ProcessExplorer.Tests.HostPart;
@@ -80,8 +79,8 @@ namespace ProcessExplorer.Tests
             items[0].DueDate = new DateTime(2099, 12, 31);
             page = Start("", Data(items));
             Assert.Equal("12/31/2099", page.Node(1).Text.Split('\n')[2]);
-            Assert.False(SelraNia.Web.Enhancements.ProcessExplorer.Page.RightToLeft);
-            Assert.Equal("MM/dd/yyyy", SelraNia.Web.Enhancements.ProcessExplorer.Page.DateFormat);
+            Assert.False(Page.RightToLeft);
+            Assert.Equal("MM/dd/yyyy", Page.DateFormat);
             Assert.StartsWith("Sent by Owner 1", page.Node(1).ToolTip);
             Assert.Equal(25, page.Find<LegendControl>("legend").Find<TextBlock>("DraftLabel").Left());
         }
@@ -110,7 +109,7 @@ namespace ProcessExplorer.Tests
             SetParents(items);
             Page page = Start("?debug", Data(items));
 
-            Assert.False(SelraNia.Web.Enhancements.ProcessExplorer.Page.IsTreeDataSource);
+            Assert.False(Page.IsTreeDataSource);
             Assert.Equal(new Rect(10, 10, 180, 60), page.Node(1).Bounds);
             Assert.True(page.Node(2).Bounds.Y > page.Node(1).Bounds.Bottom);
             Assert.Equal(page.Node(2).Bounds.Y, page.Node(3).Bounds.Y);
@@ -127,7 +126,7 @@ namespace ProcessExplorer.Tests
             SetParents(items);
             items[20].Parents.Add(2);
             Start("", Data(items));
-            Assert.True(SelraNia.Web.Enhancements.ProcessExplorer.Page.IsTreeDataSource);
+            Assert.True(Page.IsTreeDataSource);
         }
 
         [Fact]
