@@ -301,7 +301,8 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
             }
 
             // An item with more than one parent means the data is not a tree, so the tree layout
-            // flag is cleared.
+            // flag is cleared; it is set first, since an earlier page may have cleared it.
+            isTreeDataSource = true;
             var warns = from item in dataSource where item.Parents.Count() > 1 select item;
 
             if (warns.Count() > 0)

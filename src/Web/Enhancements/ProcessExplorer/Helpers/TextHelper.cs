@@ -157,9 +157,10 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             textBlock.FontFamily = fontFamily;
             textBlock.FontSize = fontSize;
             textBlock.Text = text;
+            // UpdateLayout is called so ActualWidth reflects the text just set before it is
+            // compared.
+            textBlock.UpdateLayout();
 
-            // This check uses the width from the original text before any layout update, so the
-            // loop can be skipped even when the text is too wide.
             while (textBlock.ActualWidth > width)
             {
                 // Each pass keeps the text minus three characters plus one, then adds "...", so
