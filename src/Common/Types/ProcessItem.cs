@@ -136,18 +136,15 @@ namespace SelraNia.Common.Types
                     set { level = value; }
                 }
 
-                /// <summary>
-                /// Selected is stored in this field even though the field is named root.
-                /// </summary>
-                private bool root;
+                private bool selected;
 
                 /// <summary>
         /// Gets or sets Selected of the current item.
                 /// </summary>
                 public bool Selected
                 {
-                    get { return root; }
-                    set { root = value; }
+                    get { return selected; }
+                    set { selected = value; }
                 }
 
                 /// <summary>
