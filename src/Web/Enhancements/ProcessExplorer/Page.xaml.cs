@@ -44,7 +44,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
             }
         }
 
-        public Point RootItemToToBottomPosition
+        public Point RootItemTopToBottomPosition
         {
             get
             {

@@ -8,7 +8,6 @@ using SelraNia.Web.Enhancements.ProcessExplorer.Controls;
 using SelraNia.Web.Enhancements.ProcessExplorer.Templates;
 using MindFusion.Diagramming.Silverlight;
 using MindFusion.Diagramming.Silverlight.Layout;
-using TemplateEnum = SelraNia.Web.Enhancements.ProcessExplorer.Templates.TemplateEnum;
 
 namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
 {
@@ -19,12 +18,12 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
         private const double LevelDistance = 50.0;
         private const double NodeDistance = 40.0;
 
-        private const double QuesShapeBorderThick = 6.0;
-        private readonly DashStyle QuesShapeBorderDashStyle = DashStyles.Solid;
-        private readonly SolidColorBrush QuesShapeBorderDashColor = new SolidColorBrush(Colors.Yellow);
+        private const double SelectedShapeBorderThickness = 6.0;
+        private readonly DashStyle SelectedShapeBorderDashStyle = DashStyles.Solid;
+        private readonly SolidColorBrush SelectedShapeBorderBrush = new SolidColorBrush(Colors.Yellow);
         private readonly ArrowHead DefaultArrowHeadStyle = ArrowHead.EquilateralArrow;
-        private readonly ExpandButtonPosition ExpandPositionRToLeft = ExpandButtonPosition.BottomLeft;
-        private readonly ExpandButtonPosition ExpandPositionUpToDown = ExpandButtonPosition.BottomRight;
+        private readonly ExpandButtonPosition ExpandPositionLeftToRight = ExpandButtonPosition.BottomLeft;
+        private readonly ExpandButtonPosition ExpandPositionTopToBottom = ExpandButtonPosition.BottomRight;
         private const double DiagramMargin = 4.0;
 
 
@@ -68,14 +67,14 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
         }
 
 
-        private void ApplyQuestionedShapeProoperties()
+        private void ApplySelectedShapeProperties()
         {
             // Single throws unless exactly one node's item is marked Selected, and the cast
             // assumes every node is a ShapeControl tagged with a ProcessItem.
-            var parentShape = Diagram.Nodes.Single(a => ((a as ShapeControl).Tag as ProcessItem).Selected);
-            parentShape.Pen.Thickness = QuesShapeBorderThick;
-            parentShape.Pen.DashStyle = QuesShapeBorderDashStyle;
-            parentShape.Pen.Brush = QuesShapeBorderDashColor;
+            var selectedShape = Diagram.Nodes.Single(a => ((a as ShapeControl).Tag as ProcessItem).Selected);
+            selectedShape.Pen.Thickness = SelectedShapeBorderThickness;
+            selectedShape.Pen.DashStyle = SelectedShapeBorderDashStyle;
+            selectedShape.Pen.Brush = SelectedShapeBorderBrush;
         }
 
         private void ApplyRootShapeProperties()
@@ -124,7 +123,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             Diagram.NodesExpandable = true;
             // Left-to-right is the default, so the button position matches the first layout drawn
             // by ApplyDiagramProperties.
-            Diagram.ExpandButtonPosition = ExpandPositionRToLeft;
+            Diagram.ExpandButtonPosition = ExpandPositionLeftToRight;
             Diagram.ExpandButtonBrush = new SolidColorBrush(Colors.Transparent);
         }
 
@@ -157,7 +156,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             // first.
             TreeLayOut.Root.Bounds = GetRootNodeBounds(layoutDirection);
 
-            Diagram.ExpandButtonPosition = (layoutDirection == TreeLayoutDirection.LeftToRight ? ExpandPositionRToLeft : ExpandPositionUpToDown);
+            Diagram.ExpandButtonPosition = (layoutDirection == TreeLayoutDirection.LeftToRight ? ExpandPositionLeftToRight : ExpandPositionTopToBottom);
 
             TreeLayOut.LinkStyle = TreeLayoutLinkType.Cascading;
             TreeLayOut.LevelDistance = LevelDistance;
@@ -174,7 +173,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             LayeredLayOut.Orientation = layoutDirection;
             LayeredLayOut.Root.Bounds = GetRootNodeBounds(layoutDirection);
 
-            Diagram.ExpandButtonPosition = (layoutDirection == Orientation.Vertical ? ExpandPositionRToLeft : ExpandPositionUpToDown);
+            Diagram.ExpandButtonPosition = (layoutDirection == Orientation.Vertical ? ExpandPositionLeftToRight : ExpandPositionTopToBottom);
             LayeredLayOut.LinkType=LayeredLayoutLinkType.Straight;
             LayeredLayOut.LayerDistance = LevelDistance;
             // Vertical layers sit 80 units apart and horizontal ones 180, because the 180x60 node
@@ -201,10 +200,10 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
         {
             // 180x60 is the same root size used for both layout kinds; only the position differs
             // by direction.
-            var Size = new Size(180, 60);
+            var size = new Size(ShapeTemplate.DefaultShapeWidth, ShapeTemplate.DefaultShapeHeight);
             if (layoutDirection == TreeLayoutDirection.LeftToRight)
-                return (new Rect(Page.RootItemLeftToRightPosition, Size));
-            return (new Rect(Page.RootItemToToBottomPosition, Size));
+                return (new Rect(Page.RootItemLeftToRightPosition, size));
+            return (new Rect(Page.RootItemTopToBottomPosition, size));
 
         }
 
@@ -214,10 +213,10 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
         /// </summary>
         private Rect GetRootNodeBounds(Orientation layoutDirection)
         {
-            var Size = new Size(180, 60);
+            var size = new Size(ShapeTemplate.DefaultShapeWidth, ShapeTemplate.DefaultShapeHeight);
             if (layoutDirection == Orientation.Vertical)
-                return (new Rect(Page.RootItemLeftToRightPosition, Size));
-            return (new Rect(Page.RootItemToToBottomPosition, Size));
+                return (new Rect(Page.RootItemLeftToRightPosition, size));
+            return (new Rect(Page.RootItemTopToBottomPosition, size));
 
         }
 
@@ -315,7 +314,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             ApplyRootShapeProperties();
             // This must come after the root step because both can touch the same node and the
             // selection border is applied last.
-            ApplyQuestionedShapeProoperties();
+            ApplySelectedShapeProperties();
         }
 
         private void CreateLinks()
@@ -324,17 +323,17 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             BuildNodeDictionary();
             foreach (var shape in GetShapesRelation())
             {
-                foreach (var ChildsID in shape.Value)
+                foreach (var childID in shape.Value)
                 {
-                    var shapeTO = GetShapeByName(shape.Key);
-                    var shapeFROM = GetShapeByName(ChildsID.ToString());
+                    var parentShape = GetShapeByName(shape.Key);
+                    var childShape = GetShapeByName(childID.ToString());
                     // A child ID without a matching node is skipped (and logged) rather than
                     // breaking the loop.
-                    if (shapeTO != null && shapeFROM != null)
+                    if (parentShape != null && childShape != null)
                     {
                        // The link goes from the parent to the child, with the arrow head pointing
                        // at the child.
-                       DiagramLink link= Diagram.Factory.CreateDiagramLink(GetShapeByName(shape.Key), GetShapeByName(ChildsID.ToString()));
+                       DiagramLink link= Diagram.Factory.CreateDiagramLink(parentShape, childShape);
                        link.HeadShape = DefaultArrowHeadStyle;
                        link.Brush = new SolidColorBrush(Colors.Black);
                     }
@@ -342,8 +341,8 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             }
         }
 
-        //Collapsse all last degree shapes
-        private void CollpaseShapes()
+        //Collapse all last degree shapes
+        private void CollapseShapes()
         {
             // Collapses leaf nodes (Level 0) except for the selected item, which stays expanded.
             foreach (var shape in (from DiagramNode shape in Diagram.Nodes where (shape.Tag as ProcessItem).Level == 0 let uinode = shape as ShapeControl where (shape.Tag as ProcessItem).Selected == false select uinode))

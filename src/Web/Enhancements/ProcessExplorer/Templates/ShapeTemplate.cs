@@ -12,7 +12,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Templates
     public class ShapeTemplate : IShapeTemplate
     {
         /// <summary>
-        /// Every shape is 180 by 60, which the 90 offset in Page.RootItemToToBottomPosition relies
+        /// Every shape is 180 by 60, which the 90 offset in Page.RootItemTopToBottomPosition relies
         /// on.
         /// </summary>
         public const double DefaultShapeHeight = 60.0;
