@@ -18,12 +18,12 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Controls
 		/// effect once ApplyRTLCultureLayout is called.
 		/// </summary>
 		static readonly double firstItemX = 20; //Canvas.Left value for first legend item for RTL UI layout.
-		static readonly double drafLabelRtlX = 120; //Canvas.Left value for draft legend item label for RTL UI layout.
+		static readonly double draftLabelRtlX = 120; //Canvas.Left value for draft legend item label for RTL UI layout.
 		static readonly double newInprocessLabelRtlX = 94; //Canvas.Left value for new/background legend item label for RTL UI layout.
 		static readonly double completedLabelRtlX = 125; //Canvas.Left value for completed legend item label for RTL UI layout.
-		static readonly double overdueLableRtlX = 120; //Canvas.Left value for overdue legend item label for RTL UI layout.
-		static readonly double suppressedLableRtlX = 114; //Canvas.Left value for suppressed legend item label for RTL UI layout.
-		static readonly double itemSentLableRtlX = 120; //Canvas.Left value for item sent legend item label for RTL UI layout.
+		static readonly double overdueLabelRtlX = 120; //Canvas.Left value for overdue legend item label for RTL UI layout.
+		static readonly double suppressedLabelRtlX = 114; //Canvas.Left value for suppressed legend item label for RTL UI layout.
+		static readonly double itemSentLabelRtlX = 120; //Canvas.Left value for item sent legend item label for RTL UI layout.
 		/// <summary>
 		/// This size is given to every legend label except ItemSentLabel, which keeps the size it
 		/// gets from the XAML.
@@ -72,17 +72,17 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Controls
 			// Only the Canvas.Left values and the label texts change here. The Canvas.Top rows
 			// from the XAML are left as they are, so the item order stays the same.
 			this.DraftRect.SetValue(Canvas.LeftProperty, firstItemX);
-			this.DraftLabel.SetValue(Canvas.LeftProperty, drafLabelRtlX);
+			this.DraftLabel.SetValue(Canvas.LeftProperty, draftLabelRtlX);
 			this.NewInprocessRect.SetValue(Canvas.LeftProperty, firstItemX);
 			this.NewInprocessLabel.SetValue(Canvas.LeftProperty, newInprocessLabelRtlX);
 			this.CompletedRect.SetValue(Canvas.LeftProperty, firstItemX);
 			this.CompletedLabel.SetValue(Canvas.LeftProperty, completedLabelRtlX);
 			this.OverDueRect.SetValue(Canvas.LeftProperty, firstItemX);
-			this.OverDueLabel.SetValue(Canvas.LeftProperty, overdueLableRtlX);
+			this.OverDueLabel.SetValue(Canvas.LeftProperty, overdueLabelRtlX);
             this.SuppressedRect.SetValue(Canvas.LeftProperty, firstItemX);
-			this.SuppressedLabel.SetValue(Canvas.LeftProperty, suppressedLableRtlX);
+			this.SuppressedLabel.SetValue(Canvas.LeftProperty, suppressedLabelRtlX);
 			this.ItemSentRect.SetValue(Canvas.LeftProperty, firstItemX);
-			this.ItemSentLabel.SetValue(Canvas.LeftProperty, itemSentLableRtlX);
+			this.ItemSentLabel.SetValue(Canvas.LeftProperty, itemSentLabelRtlX);
 
 			// Each resource string is passed through BidiHelper.LogicalToVisual before being
 			// shown. The XAML binds the label texts to the same strings; here they are set again.

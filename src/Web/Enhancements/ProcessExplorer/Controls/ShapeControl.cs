@@ -94,7 +94,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Controls
 			// exception here.
 			Expandable = ((this.Tag as ProcessItem).Children.Count > 0);
 
-			if (template.UseBackroundImage)
+			if (template.UseBackgroundImage)
 				Image = template.BackImage.ImageSource;
 			else
 				Brush = template.BackColor;
@@ -114,8 +114,8 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Controls
 			// A DueDate equal to DateTime.MinValue counts as "no due date", so the localized
 			// placeholder is shown instead of a formatted date.
 			string date = item.DueDate.Equals(DateTime.MinValue)? BidiHelper.LogicalToVisual(Resource.ShapeNoDueDateText):item.DueDate.ToString(ShapeDateFormat);
-			string actiontype = TextHelper.NormalizeText(item.Recipients, this.FontFamily, this.FontSize, this.TextBlockWidth, 1);
-			return String.Format(ShapeTextFormat, userName, actiontype, date, subject);
+			string recipients = TextHelper.NormalizeText(item.Recipients, this.FontFamily, this.FontSize, this.TextBlockWidth, 1);
+			return String.Format(ShapeTextFormat, userName, recipients, date, subject);
 		}
 
 		string GetShapeToolTip(ProcessItem item)

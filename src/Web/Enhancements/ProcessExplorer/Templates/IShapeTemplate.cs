@@ -25,7 +25,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Templates
 		/// When this is true, BackImage is used and BackColor is ignored; when it is false, the
 		/// reverse applies.
 		/// </summary>
-		bool UseBackroundImage { get; }
+		bool UseBackgroundImage { get; }
 		Cursor DefaultShapeCursor { get; }
 		/// <summary>
 		/// This value is a percentage of ShapeWidth, not a value in pixels.

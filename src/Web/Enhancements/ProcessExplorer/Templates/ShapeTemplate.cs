@@ -23,17 +23,13 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Templates
         /// </summary>
         public const double DefaultShapeTextMarginPercent = 10.0;
 
-        public const bool DefaultUseShapeBackroundImage = true;
+        public const bool DefaultUseShapeBackgroundImage = true;
 
         /// <summary>
         /// One shared instance; centres text both across and down.
         /// </summary>
-        public static readonly
-            MindFusion.Diagramming.Silverlight.
-            StringFormat DefaultShapeStringFormat =
-                new MindFusion.Diagramming.Silverlight.
-                StringFormat(MindFusion.Diagramming.Silverlight.StringAlignment.Center,
-                             MindFusion.Diagramming.Silverlight.StringAlignment.Center);
+        public static readonly StringFormat DefaultShapeStringFormat =
+            new StringFormat(StringAlignment.Center, StringAlignment.Center);
 
         public static readonly Shape DefaultShapePattern = Shapes.Rectangle;
 
@@ -112,10 +108,10 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Templates
             get { return DefaultShapePattern; }
         }
 
-        public bool UseBackroundImage
+        public bool UseBackgroundImage
         {
             // Always true, so shapes use BackImage rather than BackColor as their background.
-            get { return DefaultUseShapeBackroundImage; }
+            get { return DefaultUseShapeBackgroundImage; }
         }
 
         public Cursor DefaultShapeCursor
