@@ -35,11 +35,11 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
         {
             try
             {
-                using (IsolatedStorageFile eef = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    if (eef.FileExists(logFileName))
+                    if (store.FileExists(logFileName))
                     {
-                        eef.DeleteFile(logFileName);
+                        store.DeleteFile(logFileName);
                     }
                 }
             }
@@ -86,11 +86,11 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
 
             try
             {
-                using (IsolatedStorageFile eef = IsolatedStorageFile.GetUserStoreForApplication())
+                using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     // OpenOrCreate gives an empty result instead of an error when nothing has been
                     // logged yet.
-                    using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(logFileName, FileMode.OpenOrCreate, eef))
+                    using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(logFileName, FileMode.OpenOrCreate, store))
                     {
                         using (StreamReader rd = new StreamReader(fs))
                         {
@@ -142,9 +142,9 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
                 // moment.
                 lock (syncRoot)
                 {
-                    using (IsolatedStorageFile eef = IsolatedStorageFile.GetUserStoreForApplication())
+                    using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
                     {
-                        using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(logFileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite, eef))
+                        using (IsolatedStorageFileStream fs = new IsolatedStorageFileStream(logFileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite, store))
                         {
                             // Only the first letter of the level name is written, e.g. Error
                             // becomes "[E]".
