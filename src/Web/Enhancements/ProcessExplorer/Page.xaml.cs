@@ -15,7 +15,6 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
     using SelraNia.Web.Enhancements.ProcessExplorer.Helpers;
     using SelraNia.Web.Enhancements.ProcessExplorer.Templates;
     using MindFusion.Diagramming.Silverlight;
-    using ProcessItem = SelraNia.Common.Types.ProcessItem;
     using SelraNia.Web.Enhancements.ProcessExplorer.Resources;
 
     public partial class Page : UserControl
@@ -372,12 +371,9 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
                 return;
             }
 
-            double dblValue;
-            this.scrollViewer.Width = dblValue = this.LayoutRoot.Width = width;
-            this.Width = dblValue;
+            this.Width = this.scrollViewer.Width = this.LayoutRoot.Width = width;
 
-            this.scrollViewer.Height = dblValue = this.LayoutRoot.Height = height;
-            this.Height = dblValue;
+            this.Height = this.scrollViewer.Height = this.LayoutRoot.Height = height;
         }
 
         private void RelocateLegend(double newHeight, double newWidth)
