@@ -5,6 +5,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
     using System.Windows;
     using System.Windows.Browser;
     using SelraNia.Web.Enhancements.ProcessExplorer.Helpers;
+    using SelraNia.Web.Enhancements.ProcessExplorer.Host.Shared;
     using ProcessItem = SelraNia.Common.Types.ProcessItem;
 
     public partial class App
@@ -27,33 +28,33 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer
             string dateFormat = "MM/dd/yyyy";
             // A missing "Data" parameter yields an empty item array, so the page still loads and
             // draws nothing.
-            if (e.InitParams.ContainsKey("Data"))
+            if (e.InitParams.ContainsKey(Constants.ParameterNames.DataKey))
             {
-                items = ParametersDeserializer.Deserialize(e.InitParams["Data"]);
+                items = ParametersDeserializer.Deserialize(e.InitParams[Constants.ParameterNames.DataKey]);
             }
             else
             {
                 items = new ProcessItem[0];
             }
 
-            if (e.InitParams.ContainsKey("Language"))
+            if (e.InitParams.ContainsKey(Constants.ParameterNames.LanguageKey))
             {
-                language = e.InitParams["Language"];
+                language = e.InitParams[Constants.ParameterNames.LanguageKey];
                 // Sets the UI culture before the page is built, so resource strings bound in the
                 // page XAML resolve in this language.
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(language);
             }
 
-            if (e.InitParams.ContainsKey("RightToLeft"))
+            if (e.InitParams.ContainsKey(Constants.ParameterNames.RightToLeftKey))
             {
                 // An unparsable value leaves isRightToLeft false, because TryParse writes false on
                 // failure.
-                bool.TryParse(e.InitParams["RightToLeft"], out isRightToLeft);
+                bool.TryParse(e.InitParams[Constants.ParameterNames.RightToLeftKey], out isRightToLeft);
             }
 
-            if (e.InitParams.ContainsKey("DateFormat"))
+            if (e.InitParams.ContainsKey(Constants.ParameterNames.DateFormatKey))
             {
-                dateFormat = e.InitParams["DateFormat"];
+                dateFormat = e.InitParams[Constants.ParameterNames.DateFormatKey];
             }
 
             this.RootVisual = new Page(items, new CultureInfo(language), isRightToLeft, dateFormat);
