@@ -29,7 +29,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
 
         private TreeLayout m_treeLayOut = new TreeLayout();
 
-        private LayeredLayout m_LayeredlayOut = new LayeredLayout();
+        private LayeredLayout m_layeredLayOut = new LayeredLayout();
 
         private Dictionary<string, int> shapeMap;
 
@@ -46,7 +46,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
         public Page Page { get { return m_page; } }
         public Dictionary<TemplateEnum, IShapeTemplate> ShapeTemplates { get { return m_shapeTemplates; } }
         public TreeLayout TreeLayOut { get { return m_treeLayOut; } }
-        public LayeredLayout LayeredLayOut { get { return m_LayeredlayOut; } }
+        public LayeredLayout LayeredLayOut { get { return m_layeredLayOut; } }
         
         public DiagramPainter(MindFusion.Diagramming.Silverlight.Diagram diagram, ProcessItem[] data, Page page)
         {
@@ -347,7 +347,7 @@ namespace SelraNia.Web.Enhancements.ProcessExplorer.Helpers
             // Collapses leaf nodes (Level 0) except for the selected item, which stays expanded.
             foreach (var shape in (from DiagramNode shape in Diagram.Nodes where (shape.Tag as ProcessItem).Level == 0 let uinode = shape as ShapeControl where (shape.Tag as ProcessItem).Selected == false select uinode))
             {
-                ((ShapeControl)shape).Expanded = false;
+                shape.Expanded = false;
             }
         }
 
